@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace ValnoRo
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace ValnoRo
+{
+    public class Asdx
+    {
+        public string Name { get; set; }
+    }
+}
