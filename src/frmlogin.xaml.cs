@@ -71,6 +71,24 @@ namespace ValnoRo
         public string Port { get; set; }
     }
 
+    public enum lvType
+    {
+        Any,
+        LiveCategory,
+        Live,
+        VodCategory,
+        Vod,
+        SeriesCategory,
+        Series,
+        Episode
+    }
+
+    public enum loginType
+    {
+        M3U,
+        API
+    }
+
 
 
     public class XtreamApi
