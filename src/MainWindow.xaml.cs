@@ -771,7 +771,7 @@ namespace ValnoRo
 
         /// <summary>
         /// The list level is inferred from the first item: if that item is a category, the top
-        /// level is already shown. If it is a stream, the Back button does nothing.
+        /// level is already shown. If it is a stream, Back returns to the categories.
         /// </summary>
         private void btnBack_Click(object sender, RoutedEventArgs e)
         {
@@ -788,6 +788,9 @@ namespace ValnoRo
                 case lvType.LiveCategory:
                 case lvType.VodCategory:
                 case lvType.SeriesCategory:
+                case lvType.Live:
+                case lvType.Vod:
+                case lvType.Series:
                     allCats();
                     break;
             }

@@ -342,7 +342,9 @@ namespace ValnoRo
                 }
                 var uri = new Uri(login.Url);
                 Console.WriteLine(uri.Port);
-                _url = string.Format("{0}://{1}:{2}", uri.Scheme, uri.Host, uri.Port);
+                string port = uri.IsDefaultPort && !string.IsNullOrEmpty(login.Port) ? login.Port : uri.Port.ToString();
+                _url = string.Format("{0}://{1}:{2}", uri.Scheme, uri.Host, port);
+                login.Url = _url;
             }
         }
         public string QueryString(IDictionary<string, string> dict)

@@ -75,6 +75,16 @@ namespace ValnoRo.Tests
         }
 
         [Fact]
+        public void ApiLoginWithoutPortInUrlUsesThePortField()
+        {
+            var entry = new loginItem { Typ = loginType.API, Url = "http://127.0.0.1", Port = port.ToString(), Username = "demo", Password = "demo123" };
+            var api = new XtreamApi { login = entry };
+
+            Assert.Equal(new[] { "News", "Sports" }, Names(api.getStreamCategories()));
+            Assert.Equal($"http://127.0.0.1:{port}", entry.Url);
+        }
+
+        [Fact]
         public void WrongPasswordThrowsWebException()
         {
             var entry = new loginItem { Typ = loginType.API, Url = $"127.0.0.1:{port}", Username = "demo", Password = "wrong" };
