@@ -331,7 +331,7 @@ namespace ValnoRo
             }
             else
             {
-                if (login.Url.Substring(0, 4).ToLower() != "http")
+                if (!login.Url.ToLower().StartsWith("http"))
                 {
                     string[] prefix = login.Url.Split(':');
                     if (prefix.Count() == 1)

@@ -72,6 +72,10 @@ namespace ValnoRo.Tests
             Assert.Equal(new[] { "News", "Sports" }, Names(api.getStreamCategories()));
             Assert.Equal(3, api.getVods().Count);
             Assert.Equal($"http://127.0.0.1:{port}", entry.Url);
+
+            var shortHost = new loginItem { Typ = loginType.API, Url = "0", Username = "demo", Password = "demo123" };
+            try { new XtreamApi { login = shortHost }.getStreamCategories(); } catch (WebException) { }
+            Assert.Equal("http://0.0.0.0:8080", shortHost.Url);
         }
 
         [Fact]
