@@ -8,7 +8,7 @@ namespace ValnoRo
     {
         public static readonly DependencyProperty HoverBorderColor =
                DependencyProperty.RegisterAttached("HoverBorderColor", typeof(SolidColorBrush),
-               typeof(SolidColorBrush), new PropertyMetadata());
+               typeof(mButton), new PropertyMetadata());
 
         public static void SetHoverBorderColor(UIElement element, SolidColorBrush value)
         {
