@@ -184,8 +184,8 @@ namespace ValnoRo
                 item.Username = txtUsername.Text;
                 item.Password = txtPassword.Text;
             }
-            items.Clear();
-            items.Add(item);
+            items.Remove(items.FirstOrDefault(x => x.Guid == null));
+            items.Insert(0, item);
             saveItems();
             MainWindow main = new MainWindow();
             main.entry = item;
