@@ -18,8 +18,9 @@ namespace ValnoRo
         public frmLoginEntry()
         {
             InitializeComponent();
-            // Registered on every construction, so each opened dialog adds another handler to the
-            // app domain.
+            // Removed first, so dialogs opened one after another leave a single handler on the app
+            // domain.
+            AppDomain.CurrentDomain.UnhandledException -= new UnhandledExceptionEventHandler(MyHandler);
             AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(MyHandler);
         }
 

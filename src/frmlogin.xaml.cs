@@ -60,6 +60,7 @@ namespace ValnoRo
                 Stream dataStream = uygChaName.GetResponseStream();
                 StreamReader reader2 = new StreamReader(dataStream, Encoding.UTF8);
                 string r_html = reader2.ReadToEnd();
+                uygChaName.Close();
                 Console.WriteLine(r_html);
                 var sonuc = JObject.Parse(r_html);
                 Buildtime = (int)sonuc["latest_v_n"];
@@ -146,7 +147,7 @@ namespace ValnoRo
             loginItem item = items.First(x => x.Guid == guid);
             int index = items.IndexOf(item);
             var frmLoginEntry = new frmLoginEntry();
-            frmLoginEntry.entry = item;
+            frmLoginEntry.entry = JsonConvert.DeserializeObject<loginItem>(JsonConvert.SerializeObject(item));
             frmLoginEntry.Owner = this;
             if (frmLoginEntry.ShowDialog() == true)
             {
@@ -352,7 +353,7 @@ namespace ValnoRo
             List<String> list = new List<string>();
             foreach (var item in dict)
             {
-                list.Add(item.Key + "=" + item.Value);
+                list.Add(item.Key + "=" + System.Web.HttpUtility.UrlEncode(item.Value));
             }
             return string.Join("&", list.ToArray());
         }
@@ -367,6 +368,7 @@ namespace ValnoRo
             Stream dataStream = uygChaName.GetResponseStream();
             StreamReader reader2 = new StreamReader(dataStream, Encoding.UTF8);
             string r_html = reader2.ReadToEnd();
+            uygChaName.Close();
             result = r_html;
             return result;
 
