@@ -50,20 +50,20 @@ namespace ValnoRo
                 radAPI.IsChecked = true;
             }
 
-            int Buildtime = 0;
-            int html = 0;
+            int latestVersion = 0;
+            int currentVersion = 0;
             string link = "";
             try
             {
-                var serverId = System.Net.WebRequest.Create("https://updates.example/windows_app_version.php");
-                var uygChaName = serverId.GetResponse();
-                Stream dataStream = uygChaName.GetResponseStream();
-                StreamReader reader2 = new StreamReader(dataStream, Encoding.UTF8);
-                string r_html = reader2.ReadToEnd();
-                uygChaName.Close();
-                Console.WriteLine(r_html);
-                var sonuc = JObject.Parse(r_html);
-                Buildtime = (int)sonuc["latest_v_n"];
+                var request = System.Net.WebRequest.Create("https://updates.example/windows_app_version.php");
+                var response = request.GetResponse();
+                Stream dataStream = response.GetResponseStream();
+                StreamReader reader = new StreamReader(dataStream, Encoding.UTF8);
+                string responseText = reader.ReadToEnd();
+                response.Close();
+                Console.WriteLine(responseText);
+                var sonuc = JObject.Parse(responseText);
+                latestVersion = (int)sonuc["latest_v_n"];
                 link = sonuc["url"].ToString();
                 //Check Last Version
                 Assembly execAssembly = Assembly.GetExecutingAssembly();
@@ -71,16 +71,16 @@ namespace ValnoRo
                 string fileVersion = fileVersionInfo.ProductVersion;
                 string[] splitData = fileVersion.Split('.');
 
-                html += Convert.ToInt32(splitData[0]) * 10000;
-                html += Convert.ToInt32(splitData[1]) * 100;
-                html += Convert.ToInt32(splitData[2]);
+                currentVersion += Convert.ToInt32(splitData[0]) * 10000;
+                currentVersion += Convert.ToInt32(splitData[1]) * 100;
+                currentVersion += Convert.ToInt32(splitData[2]);
 
             }
             catch (Exception)
             {
 
             }
-            if (Buildtime > html)
+            if (latestVersion > currentVersion)
             {
 
                 var result = MessageBox.Show("Uygulamanın yeni versiyonu yayınlandı, indirmek ister misiniz ?", "Yeni versiyon!", MessageBoxButton.YesNo, MessageBoxImage.Question);
@@ -334,8 +334,8 @@ namespace ValnoRo
             {
                 if (!login.Url.ToLower().StartsWith("http"))
                 {
-                    string[] prefix = login.Url.Split(':');
-                    if (prefix.Count() == 1)
+                    string[] parts = login.Url.Split(':');
+                    if (parts.Length == 1)
                     {
                         login.Url = login.Url + ":8080";
                     }
@@ -360,16 +360,14 @@ namespace ValnoRo
         private string get(string page, Dictionary<string, string> parameters)
         {
 
-            string result = "";
-            string serverId = string.Format("{0}/{1}?{2}", _url, page, QueryString(parameters));
+            string url = string.Format("{0}/{1}?{2}", _url, page, QueryString(parameters));
             Console.WriteLine(string.Format("{0}/{1}", _url, page));
-            var serverHwid = System.Net.WebRequest.Create(serverId);
-            var uygChaName = serverHwid.GetResponse();
-            Stream dataStream = uygChaName.GetResponseStream();
-            StreamReader reader2 = new StreamReader(dataStream, Encoding.UTF8);
-            string r_html = reader2.ReadToEnd();
-            uygChaName.Close();
-            result = r_html;
+            var request = System.Net.WebRequest.Create(url);
+            var response = request.GetResponse();
+            Stream dataStream = response.GetResponseStream();
+            StreamReader reader = new StreamReader(dataStream, Encoding.UTF8);
+            string result = reader.ReadToEnd();
+            response.Close();
             return result;
 
         }
