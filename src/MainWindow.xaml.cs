@@ -266,7 +266,6 @@ namespace ValnoRo
                         // only to on-demand items.
                         sldTrack.Visibility = currentMediaType != lvType.Live ? Visibility.Visible : Visibility.Collapsed;
                         lblDuration.Visibility = sldTrack.Visibility;
-                        lblDuration.Visibility = sldTrack.Visibility;
                         btnSubDub.Visibility = sldTrack.Visibility;
 
 
@@ -346,7 +345,7 @@ namespace ValnoRo
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
             }
@@ -540,7 +539,7 @@ namespace ValnoRo
             {
                 Console.WriteLine($"{vlcPlayer.SourceProvider.MediaPlayer.SubTitles.Current.ID} {vlcPlayer.SourceProvider.MediaPlayer.SubTitles.Current.Name}");
             }
-            catch (Exception ex) { }
+            catch (Exception) { }
             foreach (var item in subtitles)
             {
                 var btn = new Button();
@@ -628,7 +627,7 @@ namespace ValnoRo
                     {
                         sldAudio.Value = vlcPlayer.SourceProvider.MediaPlayer.Audio.Volume;
                     }
-                    catch (Exception ex) { }
+                    catch (Exception) { }
                     
                 }
             }));
@@ -781,7 +780,6 @@ namespace ValnoRo
                 return;
             }
             lvItem item = lvItems.Items[0] as lvItem;
-            List<lvItem> arr = new List<lvItem>();
             Console.WriteLine(item.Typ);
             switch (item.Typ)
             {
